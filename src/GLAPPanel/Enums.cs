@@ -1,27 +1,5 @@
 namespace GLAPPanel
 {
-    /// <summary>
-    /// Int values mirror a 0/1 flag rather than using bool.
-    /// </summary>
-    public enum BOOLTYPE : int
-    {
-        False = 0,
-        True = 1,
-    }
-
-    public enum COLORBITS : int
-    {
-        COLOR_BIT_16 = 0,
-        COLOR_BIT_24 = 1,
-        COLOR_BIT_32 = 2,
-    }
-
-    public enum DEPTHBITS : int
-    {
-        DEPTH_BIT_16 = 0,
-        DEPTH_BIT_32 = 1,
-    }
-
     public enum DRAWAXISPOS : int
     {
         Center = 0,

@@ -48,6 +48,55 @@ namespace GLAPPanel
 		public const uint GL_COLOR_MATERIAL = 0x0B57;
 		public const uint GL_BLEND = 0x0BE2;
 		public const uint GL_UNSIGNED_BYTE = 0x1401;
+		public const uint GL_DEPTH_TEST = 0x0B71;
+		public const uint GL_LIGHT0 = 0x4000;
+		public const uint GL_MODELVIEW_MATRIX = 0x0BA6;
+		public const uint GL_PROJECTION_MATRIX = 0x0BA7;
+		public const uint GL_MODELVIEW = 0x1700;
+		public const uint GL_PROJECTION = 0x1701;
+		public const uint GL_TRANSFORM_BIT = 0x00001000;
+		public const uint GL_VIEWPORT_BIT = 0x00000800;
+
+		public const uint PFD_DOUBLEBUFFER = 0x00000001;
+		public const uint PFD_DRAW_TO_WINDOW = 0x00000004;
+		public const uint PFD_SUPPORT_OPENGL = 0x00000020;
+		public const byte PFD_TYPE_RGBA = 0;
+		public const byte PFD_MAIN_PLANE = 0;
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetDC(IntPtr hWnd);
+		[DllImport("gdi32.dll")]
+		public static extern int ChoosePixelFormat(IntPtr hdc, ref PIXELFORMATDESCRIPTOR ppfd);
+		[DllImport("gdi32.dll")]
+		public static extern bool SetPixelFormat(IntPtr hdc, int format, ref PIXELFORMATDESCRIPTOR ppfd);
+		[DllImport("gdi32.dll")]
+		public static extern IntPtr CreateFont(int nHeight, int nWidth, int nEscapement, int nOrientation,
+			int fnWeight, uint fdwItalic, uint fdwUnderline, uint fdwStrikeOut, uint fdwCharSet,
+			uint fdwOutputPrecision, uint fdwClipPrecision, uint fdwQuality, uint fdwPitchAndFamily, string lpszFace);
+		[DllImport("gdi32.dll")]
+		public static extern IntPtr SelectObject(IntPtr hdc, IntPtr hgdiobj);
+		[DllImport("gdi32.dll")]
+		public static extern bool DeleteObject(IntPtr hObject);
+		[DllImport("opengl32.dll")]
+		public static extern IntPtr wglCreateContext(IntPtr hdc);
+		[DllImport("opengl32.dll")]
+		public static extern bool wglUseFontBitmaps(IntPtr hdc, uint first, uint count, uint listBase);
+		[DllImport("opengl32.dll")]
+		public static extern unsafe bool wglUseFontOutlines(IntPtr hdc, uint first, uint count, uint listBase,
+			float deviation, float extrusion, int format, GLYPHMETRICSFLOAT* lpgmf);
+
+		[DllImport("opengl32.dll")]
+		public static extern uint glGenLists(int range);
+		[DllImport("opengl32.dll")]
+		public static extern void glViewport(int x, int y, int width, int height);
+		[DllImport("opengl32.dll")]
+		public static extern void glMatrixMode(uint mode);
+		[DllImport("opengl32.dll")]
+		public static extern unsafe void glLoadMatrixd(double* m);
+		[DllImport("opengl32.dll")]
+		public static extern unsafe void glGetDoublev(uint pname, double* data);
+		[DllImport("opengl32.dll")]
+		public static extern void glOrtho(double left, double right, double bottom, double top, double zNear, double zFar);
 
 		[DllImport("opengl32.dll")]
 		public static extern bool wglMakeCurrent(IntPtr hdc, IntPtr hglrc);
@@ -106,6 +155,50 @@ namespace GLAPPanel
 		public static extern void glRasterPos2i(int x, int y);
 		[DllImport("opengl32.dll")]
 		public static extern void glTranslatef(float x, float y, float z);
+	}
+
+	// PIXELFORMATDESCRIPTOR of WGL
+	[StructLayout(LayoutKind.Sequential)]
+	internal struct PIXELFORMATDESCRIPTOR
+	{
+		public ushort nSize;
+		public ushort nVersion;
+		public uint dwFlags;
+		public byte iPixelType;
+		public byte cColorBits;
+		public byte cRedBits;
+		public byte cRedShift;
+		public byte cGreenBits;
+		public byte cGreenShift;
+		public byte cBlueBits;
+		public byte cBlueShift;
+		public byte cAlphaBits;
+		public byte cAlphaShift;
+		public byte cAccumBits;
+		public byte cAccumRedBits;
+		public byte cAccumGreenBits;
+		public byte cAccumBlueBits;
+		public byte cAccumAlphaBits;
+		public byte cDepthBits;
+		public byte cStencilBits;
+		public byte cAuxBuffers;
+		public byte iLayerType;
+		public byte bReserved;
+		public uint dwLayerMask;
+		public uint dwVisibleMask;
+		public uint dwDamageMask;
+	}
+
+	// GLYPHMETRICSFLOAT of WGL: metrics of one outline font glyph
+	[StructLayout(LayoutKind.Sequential)]
+	internal struct GLYPHMETRICSFLOAT
+	{
+		public float gmfBlackBoxX;
+		public float gmfBlackBoxY;
+		public float gmfptGlyphOriginX;
+		public float gmfptGlyphOriginY;
+		public float gmfCellIncX;
+		public float gmfCellIncY;
 	}
 
 
@@ -246,9 +339,78 @@ namespace GLAPPanel
 			ZoomRes = 1000.0f;
 		}
 
+		///////////////////////////////////////////////////////////
+		/// <summary>
+		/// Clean up: the OpenGL context, the fonts and the viewport block
+		/// </summary>
+		///////////////////////////////////////////////////////////
+		protected override void Dispose(bool disposing)
+		{
+			if(disposing && components != null)
+			{
+				components.Dispose();
+			}
+			ReleaseGL();
+			if(ViewPortControl != null)
+			{
+				Marshal.FreeHGlobal((IntPtr)ViewPortControl);
+				ViewPortControl = null;
+			}
+			base.Dispose(disposing);
+		}
+
 		// For OpenGL
 		#region GLFunction
 		/////////////////////////////////////
+		protected bool InitialGL()
+		{
+			PIXELFORMATDESCRIPTOR pfd = new PIXELFORMATDESCRIPTOR();
+			int pixel_format;
+
+			// Get window and its device context
+			m_hwnd = this.Handle;
+			m_hdc = NativeMethods.GetDC(m_hwnd);
+			if(m_hdc == IntPtr.Zero) return false;
+
+			// Pixel format from the GLPanel Format setting
+			pfd.nSize = (ushort)sizeof(PIXELFORMATDESCRIPTOR);
+			pfd.nVersion = 1;
+			pfd.dwFlags = NativeMethods.PFD_DRAW_TO_WINDOW | NativeMethods.PFD_SUPPORT_OPENGL | NativeMethods.PFD_DOUBLEBUFFER;
+			pfd.iPixelType = NativeMethods.PFD_TYPE_RGBA;
+			pfd.cColorBits = m_Color_Bit;
+			if(m_Alpha_Buffer_Flag!=0) pfd.cAlphaBits = 8;
+			if(m_Accum_Buffer_Flag!=0) pfd.cAccumBits = 64;
+			pfd.cDepthBits = m_Z_Buffer_Bit;
+			if(m_Stencil_Buffer_Flag!=0) pfd.cStencilBits = 8;
+			if(m_Aux_Buffer_Flag!=0) pfd.cAuxBuffers = 1;
+			pfd.iLayerType = NativeMethods.PFD_MAIN_PLANE;
+
+			// Choose and set pixel format, then create OpenGL rendering context
+			pixel_format = NativeMethods.ChoosePixelFormat(m_hdc, ref pfd);
+			if(pixel_format != 0 && NativeMethods.SetPixelFormat(m_hdc, pixel_format, ref pfd))
+				m_hglrc = NativeMethods.wglCreateContext(m_hdc);
+			if(m_hglrc == IntPtr.Zero || !NativeMethods.wglMakeCurrent(m_hdc, m_hglrc))
+			{
+				// Leave no context behind
+				if(m_hglrc != IntPtr.Zero) NativeMethods.wglDeleteContext(m_hglrc);
+				m_hglrc = IntPtr.Zero;
+				NativeMethods.ReleaseDC(m_hwnd, m_hdc);
+				m_hdc = IntPtr.Zero;
+				return false;
+			}
+
+			// Initial OpenGL state
+			SetGLClearColor(this.BackColor);
+			NativeMethods.glEnable(NativeMethods.GL_DEPTH_TEST);
+			NativeMethods.glEnable(NativeMethods.GL_LIGHT0);
+
+			// Build fonts
+			Build2DFont();
+			Build3DFont();
+
+			return true;
+		}
+
 		protected bool ReleaseGL()
 		{
 			// If there exist OpenGL rendering object
@@ -330,6 +492,59 @@ namespace GLAPPanel
 			NativeMethods.glPopAttrib();
 		}
 
+		protected void DrawGLAxis()
+		{
+			double* m = stackalloc double[16];
+			double s;
+
+			// Colour, line width, lighting, depth test, viewport and matrix mode are restored afterwards.
+			NativeMethods.glPushAttrib(NativeMethods.GL_CURRENT_BIT | NativeMethods.GL_LINE_BIT | NativeMethods.GL_LIGHTING_BIT | NativeMethods.GL_ENABLE_BIT | NativeMethods.GL_VIEWPORT_BIT | NativeMethods.GL_TRANSFORM_BIT);
+			NativeMethods.glDisable(NativeMethods.GL_LIGHTING);
+			NativeMethods.glLineWidth(2.0f);
+
+			// Axis at the origin of the scene
+			if(DrawAxisPos!=DRAWAXISPOS.Corner) DrawGLAxisLines(5.0f);
+
+			// Small axis in the lower-left corner: it turns with the view, but it does not move
+			if(DrawAxisPos!=DRAWAXISPOS.Center)
+			{
+				// Rotation part of the model-view only
+				NativeMethods.glGetDoublev(NativeMethods.GL_MODELVIEW_MATRIX, m);
+				s = Math.Sqrt(m[0]*m[0] + m[1]*m[1] + m[2]*m[2]);
+				for(int i=0; i<12; i++) m[i] /= s;
+				m[12] = m[13] = m[14] = 0.0;
+
+				NativeMethods.glDisable(NativeMethods.GL_DEPTH_TEST);
+				NativeMethods.glViewport(0, 30, 60, 60);
+				NativeMethods.glMatrixMode(NativeMethods.GL_PROJECTION);
+				NativeMethods.glPushMatrix();
+				NativeMethods.glLoadIdentity();
+				NativeMethods.glOrtho(-1.0, 1.0, -1.0, 1.0, -1.0, 1.0);
+				NativeMethods.glMatrixMode(NativeMethods.GL_MODELVIEW);
+				NativeMethods.glPushMatrix();
+				NativeMethods.glLoadMatrixd(m);
+				DrawGLAxisLines(0.8f);
+				NativeMethods.glPopMatrix();
+				NativeMethods.glMatrixMode(NativeMethods.GL_PROJECTION);
+				NativeMethods.glPopMatrix();
+			}
+
+			NativeMethods.glPopAttrib();
+		}
+
+		// X red, Y green, Z blue from the origin
+		private void DrawGLAxisLines(float length)
+		{
+			NativeMethods.glBegin(NativeMethods.GL_LINES);
+				NativeMethods.glColor3ub(255, 0, 0);
+				NativeMethods.glVertex3f(0.0f, 0.0f, 0.0f);	NativeMethods.glVertex3f(length, 0.0f, 0.0f);
+				NativeMethods.glColor3ub(0, 255, 0);
+				NativeMethods.glVertex3f(0.0f, 0.0f, 0.0f);	NativeMethods.glVertex3f(0.0f, length, 0.0f);
+				NativeMethods.glColor3ub(0, 0, 255);
+				NativeMethods.glVertex3f(0.0f, 0.0f, 0.0f);	NativeMethods.glVertex3f(0.0f, 0.0f, length);
+			NativeMethods.glEnd();
+		}
+
 		protected void SetGLClearColor(System.Drawing.Color clear_color)
 		{
 			float red, green, blue, alpha;
@@ -353,14 +568,50 @@ namespace GLAPPanel
 			NativeMethods.glDeleteLists(base_2D_Font, 96);
 		}
 
+		// GDI font from a font setting
+		private IntPtr CreateGDIFont(HKCFont2DType font_type)
+		{
+			int[] weight = { 0, 400, 700, 900 };
+			uint[] charset = { 0, 136, 161, 204, 1, 2 };
+			System.Drawing.Font font = font_type.Font;
+
+			return NativeMethods.CreateFont(-(int)(font.SizeInPoints*96.0f/72.0f + 0.5f), 0, 0, 0, 
+				weight[(int)font_type.Bold], font.Italic ? 1u : 0u, font.Underline ? 1u : 0u, 
+				font.Strikeout ? 1u : 0u, charset[(int)font_type.Charset], 0, 0, 0, 
+				(uint)font_type.Pitch, font.Name);
+		}
+
+		protected void Build2DFont()
+		{
+			// Font lists are built only with this panel's OpenGL context
+			if(m_hdc == IntPtr.Zero || m_hglrc == IntPtr.Zero) return;
+			NativeMethods.wglMakeCurrent(m_hdc, m_hglrc);
+
+			// Remove old lists; a base of 0 means there are none
+			if(base_2D_Font != 0) Kill2DFont();
+			base_2D_Font = 0;
+
+			if(IfUse_2D_Font!=0)
+			{
+				// Bitmap lists for the characters 32 to 127
+				IntPtr hfont = CreateGDIFont(m_Font2D_Type);
+				IntPtr old_font = NativeMethods.SelectObject(m_hdc, hfont);
+				base_2D_Font = NativeMethods.glGenLists(96);
+				NativeMethods.wglUseFontBitmaps(m_hdc, 32, 96, base_2D_Font);
+				NativeMethods.SelectObject(m_hdc, old_font);
+				NativeMethods.DeleteObject(hfont);
+			}
+		}
+
 		protected void m_font2d_type_PropertyChanged(object sender, Font2DTypePropertyEventArgs e)
 		{
 			mcFont2DTypeProperty ft2d_pt = e.Property;
-			// Only type, size and style rebuild the display lists; other changes such as colour
-			// only repaint.
-			if((ft2d_pt==mcFont2DTypeProperty.Font2DType) || 
-			   (ft2d_pt==mcFont2DTypeProperty.Font2DSize) || 
-			   (ft2d_pt==mcFont2DTypeProperty.Font2DStyle))
+			// Font, bold, charset and pitch rebuild the display lists; a colour change only
+			// repaints.
+			if((ft2d_pt==mcFont2DTypeProperty.Font) || 
+			   (ft2d_pt==mcFont2DTypeProperty.Bold) || 
+			   (ft2d_pt==mcFont2DTypeProperty.Charset) || 
+			   (ft2d_pt==mcFont2DTypeProperty.Pitch))
 			  { 
 				Build2DFont();
 			  }
@@ -385,12 +636,37 @@ namespace GLAPPanel
 			}
 		}
 
+		protected void Build3DFont()
+		{
+			// Font lists are built only with this panel's OpenGL context
+			if(m_hdc == IntPtr.Zero || m_hglrc == IntPtr.Zero) return;
+			NativeMethods.wglMakeCurrent(m_hdc, m_hglrc);
+
+			// Remove old lists and glyph metrics; a base of 0 means there are none
+			if(base_3D_Font != 0) Kill3DFont();
+			base_3D_Font = 0;
+
+			if(IfUse_3D_Font!=0)
+			{
+				// Outline lists and glyph metrics for all 256 characters
+				IntPtr hfont = CreateGDIFont(m_Font3D_Type);
+				IntPtr old_font = NativeMethods.SelectObject(m_hdc, hfont);
+				base_3D_Font = NativeMethods.glGenLists(256);
+				m_gmf = (GLYPHMETRICSFLOAT*)Marshal.AllocHGlobal(256*sizeof(GLYPHMETRICSFLOAT));
+				NativeMethods.wglUseFontOutlines(m_hdc, 0, 256, base_3D_Font, 0.0f, 
+					m_Font3D_Extru, (int)m_Font3D_Draw, m_gmf);
+				NativeMethods.SelectObject(m_hdc, old_font);
+				NativeMethods.DeleteObject(hfont);
+			}
+		}
+
 		protected void m_font3d_type_PropertyChanged(object sender, Font2DTypePropertyEventArgs e)
 		{
 			mcFont2DTypeProperty ft2d_pt = e.Property;
-			if((ft2d_pt==mcFont2DTypeProperty.Font2DType) || 
-			   (ft2d_pt==mcFont2DTypeProperty.Font2DSize) || 
-			   (ft2d_pt==mcFont2DTypeProperty.Font2DStyle))
+			if((ft2d_pt==mcFont2DTypeProperty.Font) || 
+			   (ft2d_pt==mcFont2DTypeProperty.Bold) || 
+			   (ft2d_pt==mcFont2DTypeProperty.Charset) || 
+			   (ft2d_pt==mcFont2DTypeProperty.Pitch))
 			  { 
 				Build3DFont();
 			  }
