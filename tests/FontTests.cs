@@ -27,6 +27,11 @@ namespace GLAPPanel.Tests
 			frame = panel.Frame(() => panel.Draw_Ortho_2D_Text(20, 40, text, 255, 0, 255, 255));
 			Assert.True(panel.Count(frame, Magenta, 25, 40, 20) > 20);
 			Assert.Equal(panel.Count(frame, Magenta), panel.Count(frame, Magenta, 25, 40, 20));
+
+			// A caller's blending is back on for what it draws after the ortho text
+			byte blend = 0;
+			panel.Frame(() => { TestPanel.glEnable(0x0BE2); panel.Draw_Ortho_2D_Text(20, 40, text, 255, 0, 255, 255); blend = TestPanel.glIsEnabled(0x0BE2); });
+			Assert.Equal(1, blend);
 			form.Dispose();
 		}
 

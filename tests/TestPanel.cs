@@ -19,6 +19,10 @@ namespace GLAPPanel.Tests
 		public static extern void glReadPixels(int x, int y, int width, int height, uint format, uint type, byte[] data);
 		[DllImport("libGL.so.1")]
 		public static extern void glDeleteLists(uint list, int range);
+		[DllImport("libGL.so.1")]
+		public static extern void glEnable(uint cap);
+		[DllImport("libGL.so.1")]
+		public static extern byte glIsEnabled(uint cap);
 
 		public static TestPanel Show(out Form form)
 		{

@@ -847,7 +847,13 @@ namespace GLAPPanel
 			set
 			{
 				if(m_Font2D_Type!=value)
+				{
+				   m_Font2D_Type.PropertyChanged -= new Font2DTypePropertyEventHandler(m_font2d_type_PropertyChanged);
 				   m_Font2D_Type = value;
+				   m_Font2D_Type.PropertyChanged += new Font2DTypePropertyEventHandler(m_font2d_type_PropertyChanged);
+				   Build2DFont();
+				   this.Invalidate();
+				}
 			}
 
 			get
@@ -886,7 +892,13 @@ namespace GLAPPanel
 			set
 			{
 				if(m_Font3D_Type!=value)
+				{
+				   m_Font3D_Type.PropertyChanged -= new Font2DTypePropertyEventHandler(m_font3d_type_PropertyChanged);
 				   m_Font3D_Type = value;
+				   m_Font3D_Type.PropertyChanged += new Font2DTypePropertyEventHandler(m_font3d_type_PropertyChanged);
+				   Build3DFont();
+				   this.Invalidate();
+				}
 			}
 
 			get
@@ -1506,9 +1518,11 @@ namespace GLAPPanel
 			{
 				// Entering 2D text drawing mode
 				HKOpenGL.hk_camera_projtoort(&(ViewPortControl->camera)); 
-				// Draw text
+				// Draw text, with the caller's blend state restored afterwards
+				NativeMethods.glPushAttrib(NativeMethods.GL_ENABLE_BIT);
 				NativeMethods.glDisable(NativeMethods.GL_BLEND); 
 				Draw_2D_Text(_x, _y, fmt, _r, _g, _b, _a);
+				NativeMethods.glPopAttrib();
 				// Exiting 2D text drawing mode
 				HKOpenGL.hk_camera_ortotoproj(&(ViewPortControl->camera)); 
 			}
@@ -1619,7 +1633,7 @@ namespace GLAPPanel
 			// Check for valid OpenGL object
 			if(InitialGL())
 			{
-				// InitialGL must succeed first; when it fails, base.OnLoad is never called.
+				// InitialGL must succeed before anything is drawn.
 				if(IfDefaultSetting!=0)
 				{
 					// Resize OpenGL window first
@@ -1643,9 +1657,9 @@ namespace GLAPPanel
 
 				// Swap OpenGL buffers
 				NativeMethods.SwapBuffers(m_hdc);
-
-				base.OnLoad(e);
 			}
+
+			base.OnLoad(e);
 		}
 
 		protected override void OnResize(System.EventArgs e) 
@@ -1707,40 +1721,33 @@ namespace GLAPPanel
 				{
 					switch(e.KeyValue)
 					{
-						// Upper and lower case key codes are both listed, and each pair selects a
+						// Key codes are the upper case letters for either case, and each selects a
 						// fixed mode number in the native change routine.
 						case 65:
-						case 97:
 							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 4);
 							this.Invalidate();
 							break;
 						case 68:
-						case 100:
 							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 5);
 							this.Invalidate();
 							break;
 						case 83:
-						case 115:
 							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 2);
 							this.Invalidate();
 							break;
 						case 87:
-						case 119:
 							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 3);
 							this.Invalidate();
 							break;
 						case 69:
-						case 101:
 							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 0);
 							this.Invalidate();
 							break;
 						case 81:
-						case 113:
 							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 6);
 							this.Invalidate();
 							break;
 						case 82:
-						case 114:
 							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 1);
 							this.Invalidate();
 							break;
