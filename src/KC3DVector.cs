@@ -13,30 +13,30 @@ internal struct KC3DVector
 
     // 두 vector 값 사이의 외적 값(sin value)을 구합니다.
 
-    public static unsafe void Cross(KC3DVector* e, KC3DVector* h)
+    public static unsafe void Cross(KC3DVector* a, KC3DVector* b)
     {
         KC3DVector cross;
 
-        cross.x = e->y * h->z - e->z * h->y;
-        cross.y = e->z * h->x - e->x * h->z;
-        cross.z = e->x * h->y - e->y * h->x;
+        cross.x = a->y * b->z - a->z * b->y;
+        cross.y = a->z * b->x - a->x * b->z;
+        cross.z = a->x * b->y - a->y * b->x;
 
-        *e = cross;
+        *a = cross;
     }
 
     // vector 값을 단위 벡터 값으로 변환시킵니다.
 
-    public static unsafe void Unit(KC3DVector* e)
+    public static unsafe void Unit(KC3DVector* v)
     {
         // Example: (3, 4, 0) has length 5 and becomes (0.6, 0.8, 0).
-        float vlen = (float)Math.Sqrt(e->x * e->x + e->y * e->y + e->z * e->z);
+        float vlen = (float)Math.Sqrt(v->x * v->x + v->y * v->y + v->z * v->z);
 
         // Near-zero vectors are left unchanged rather than divided by almost zero.
         if (vlen > fVALUE_TOLERANCE)
         {
-            e->x /= vlen;
-            e->y /= vlen;
-            e->z /= vlen;
+            v->x /= vlen;
+            v->y /= vlen;
+            v->z /= vlen;
         }
     }
 }
