@@ -8,7 +8,7 @@ using Xunit;
 
 namespace GLAPPanel.Tests
 {
-	// Jobs 6, 7 and 9: 2D bitmap text, 3D outline text, the font settings and the designer
+	// 2D bitmap text, 3D outline text, the font settings and the designer
 	public unsafe class FontTests
 	{
 		static readonly Color Magenta = Color.FromArgb(255, 0, 255);

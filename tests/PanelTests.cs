@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GLAPPanel.Tests
 {
-	// Jobs 1 and 2: the context on load, the default scene on each paint, the release on Dispose
+	// The context on load, the default scene on each paint, the release on Dispose
 	public class PanelTests
 	{
 		[Fact]

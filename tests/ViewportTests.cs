@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GLAPPanel.Tests
 {
-	// Jobs 3, 4, 5 and 8: the built-in viewport, its mouse and key control, the standard views, the demo mode
+	// The built-in viewport, its mouse and key control, the standard views, the demo mode
 	public unsafe class ViewportTests
 	{
 		static float Distance(float[] a)
