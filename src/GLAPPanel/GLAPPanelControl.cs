@@ -1719,36 +1719,36 @@ namespace GLAPPanel
 
 				if(IfViewportChange!=0)
 				{
-					switch(e.KeyValue)
+					switch(e.KeyCode)
 					{
-						// Key codes are the upper case letters for either case, and each selects a
-						// fixed mode number in the native change routine.
-						case 65:
-							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 4);
+						// Key codes are the same for either case, and each selects a fixed mode
+						// number in the native change routine.
+						case System.Windows.Forms.Keys.A:
+							HKOpenGL.hk_viewport_change(ViewPortControl, 4);
 							this.Invalidate();
 							break;
-						case 68:
-							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 5);
+						case System.Windows.Forms.Keys.D:
+							HKOpenGL.hk_viewport_change(ViewPortControl, 5);
 							this.Invalidate();
 							break;
-						case 83:
-							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 2);
+						case System.Windows.Forms.Keys.S:
+							HKOpenGL.hk_viewport_change(ViewPortControl, 2);
 							this.Invalidate();
 							break;
-						case 87:
-							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 3);
+						case System.Windows.Forms.Keys.W:
+							HKOpenGL.hk_viewport_change(ViewPortControl, 3);
 							this.Invalidate();
 							break;
-						case 69:
-							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 0);
+						case System.Windows.Forms.Keys.E:
+							HKOpenGL.hk_viewport_change(ViewPortControl, 0);
 							this.Invalidate();
 							break;
-						case 81:
-							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 6);
+						case System.Windows.Forms.Keys.Q:
+							HKOpenGL.hk_viewport_change(ViewPortControl, 6);
 							this.Invalidate();
 							break;
-						case 82:
-							HKOpenGL.hk_viewport_change_decomposeSF(ViewPortControl, 1);
+						case System.Windows.Forms.Keys.R:
+							HKOpenGL.hk_viewport_change(ViewPortControl, 1);
 							this.Invalidate();
 							break;
 						default:

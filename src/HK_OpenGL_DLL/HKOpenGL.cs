@@ -200,7 +200,7 @@ namespace HK_OpenGL_DLL
 		}
 
 		// Standard views: 0 front, 1 back, 2 bottom, 3 top, 4 left, 5 right, 6 perspective
-		public static void hk_viewport_change_decomposeSF(HKViewport* vp, int mode)
+		public static void hk_viewport_change(HKViewport* vp, int mode)
 		{
 			HKCamera* c = &vp->camera;
 			float dx = 0.0f, dy = 0.0f, dz = 0.0f, uy = 1.0f, uz = 0.0f, n;
