@@ -437,20 +437,14 @@ namespace GLAPPanel
 
 		protected void ResizeGL()
 		{
-			int width, height;
-
 			// Check OpenGL object
 			if (m_hdc == IntPtr.Zero || m_hglrc == IntPtr.Zero) return;
-
-			// Get width and height
-			width = this.Width;
-			height = this.Height; 
 
 			// Make this viewport current
 			NativeMethods.wglMakeCurrent(m_hdc, m_hglrc);
 
 			// Resize viewport
-			HKOpenGL.hk_viewport_resize(ViewPortControl, width, height);
+			HKOpenGL.hk_viewport_resize(ViewPortControl, this.Width, this.Height);
 		}
 
 		protected void DrawGLFrame()
@@ -965,11 +959,7 @@ namespace GLAPPanel
 				if(base.BackColor!=value)
 				{
 					base.BackColor = value;
-					// The colour is rebuilt from its ARGB parts so that a named colour reaches
-					// SetGLClearColor as plain channel values.
-					System.Drawing.Color gl_clear_color = System.Drawing.Color.FromArgb(
-						base.BackColor.A, base.BackColor.R, base.BackColor.G, base.BackColor.B);
-					SetGLClearColor(gl_clear_color);
+					SetGLClearColor(base.BackColor);
 					this.Invalidate();
 				}
 			}
@@ -1648,10 +1638,9 @@ namespace GLAPPanel
 					// Test Bitmap Font Function
 					if(IfUse_2D_Font!=0 && IfDrawViewportTag!=0)
 					{
-						HKViewport* _viewport = ViewPortControl;
 						// The tag sits 15 pixels above the bottom edge, 10 pixels in at load time
 						// and 5 pixels in on paint.
-						Draw_Ortho_2D_Text(10, this.Height-15, _viewport->tag);
+						Draw_Ortho_2D_Text(10, this.Height-15, ViewPortControl->tag);
 					}					
 				}
 
@@ -1693,8 +1682,7 @@ namespace GLAPPanel
 				// Test Bitmap Font Function
 				if(IfUse_2D_Font!=0 && IfDrawViewportTag!=0)
 				{
-					HKViewport* _viewport = ViewPortControl;
-					Draw_Ortho_2D_Text(5, this.Height-15, _viewport->tag);
+					Draw_Ortho_2D_Text(5, this.Height-15, ViewPortControl->tag);
 				}
 			}
 
@@ -1813,14 +1801,13 @@ namespace GLAPPanel
 		{
 			if(IfDefaultSetting!=0 && IfDefaultViewport!=0 && IfViewportCtrl!=0)
 			{		
-				HKViewport* _viewport = ViewPortControl;
 				// Motion is routed by the native viewport flags, not by the button flags, so a
 				// drag begun elsewhere is followed until its end call clears the flag.
-				if(_viewport->track_flag != 0)
+				if(ViewPortControl->track_flag != 0)
 				{
 					HKOpenGL.hk_viewport_track_update(ViewPortControl, e.X, e.Y);
 					this.Invalidate();
-				} else if(_viewport->slide_flag != 0)
+				} else if(ViewPortControl->slide_flag != 0)
 				{
 					// SlideRes is passed to the native slide routine for every mouse move while a
 					// slide is in progress.
