@@ -135,7 +135,7 @@ namespace HK_OpenGL_DLL
 			// tr_m = T(look) R T(-look) tr_m
 			rotation(r, Math.Atan2(s, d), w);
 			about(r, c->look[0], c->look[1], c->look[2], 1.0);
-			tod(t, vp->tr_m);
+			to_double(t, vp->tr_m);
 			mul(t, r, t);
 			for(i = 0; i < 16; i++) vp->tr_m[i] = (float)t[i];
 			update(vp);
@@ -323,8 +323,8 @@ namespace HK_OpenGL_DLL
 			m[14] = -(c->zdir[0]*c->eye[0] + c->zdir[1]*c->eye[1] + c->zdir[2]*c->eye[2]);
 			m[15] = 1.0f;
 
-			tod(a, m);
-			tod(b, t);
+			to_double(a, m);
+			to_double(b, t);
 			mul(vp->mv_m, a, b);
 			if(vp->demo_mode == 0) return;
 
@@ -334,7 +334,7 @@ namespace HK_OpenGL_DLL
 				o[i] = 0.0;
 				for(j = 0; j < 3; j++) o[i] += t[i*4 + j] * (c->look[j] - t[12 + j]);
 			}
-			tod(b, vp->demo_sys.rot_m);
+			to_double(b, vp->demo_sys.rot_m);
 			about(b, o[0], o[1], o[2], vp->demo_sys.scale);
 			mul(vp->mv_m, vp->mv_m, b);
 		}
@@ -396,7 +396,7 @@ namespace HK_OpenGL_DLL
 			double* t = stackalloc double[16];
 
 			rotation(r, deg * Math.PI / 180.0, d->rot_axis);
-			tod(t, d->rot_m);
+			to_double(t, d->rot_m);
 			mul(t, r, t);
 			for(int i = 0; i < 16; i++) d->rot_m[i] = (float)t[i];
 		}
@@ -422,7 +422,7 @@ namespace HK_OpenGL_DLL
 			for(int i = 0; i < n; i++) dst[i] = src[i];
 		}
 
-		private static void tod(double* dst, float* src)
+		private static void to_double(double* dst, float* src)
 		{
 			for(int i = 0; i < 16; i++) dst[i] = src[i];
 		}
